@@ -1,0 +1,34 @@
+using System.Linq;
+using System.Net.NetworkInformation;
+using System.Net.Sockets;
+using System.Windows.Forms;
+using Xunit;
+
+namespace netSearch.Tests
+{
+    public class StartTests
+    {
+        [Fact]
+        public void J1_WindowOpensWithVersionColumnsAndThisMachinesAddresses()
+        {
+            string[] expected = NetworkInterface.GetAllNetworkInterfaces()
+                .Where(n => n.OperationalStatus == OperationalStatus.Up && n.NetworkInterfaceType != NetworkInterfaceType.Loopback)
+                .SelectMany(n => n.GetIPProperties().UnicastAddresses)
+                .Where(a => a.Address.AddressFamily == AddressFamily.InterNetwork)
+                .Select(a => a.Address.ToString()).ToArray();
+
+            Window.Run(w =>
+            {
+                Assert.Equal("netSearch (ARP) ver:" + typeof(dalteNix.frmNetSearch).Assembly.GetName().Version, w.Form.Text);
+                DataGridView grid = w.Get<DataGridView>("objGrid");
+                Assert.Equal(new[] { "Staus", "IP4 Address", "Host Name", "MAC Address", "Network Board\r\nVender Name", "ARP Last\r\nDateTime", "PING" },
+                    grid.Columns.Cast<DataGridViewColumn>().Select(c => c.HeaderText).ToArray());
+                Assert.NotEmpty(expected);
+                Assert.Equal(expected, w.Get<ComboBox>("cmbIP").Items.Cast<string>().ToArray());
+                Assert.NotNull(w.Get<Button>("cmdSerch").Image);
+                Assert.NotNull(w.Get<Button>("cmdExcel").Image);
+                Assert.Equal(255, grid.RowCount);
+            });
+        }
+    }
+}

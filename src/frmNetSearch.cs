@@ -2854,7 +2854,7 @@ namespace dalteNix
         private void SetSearchIPList()
         {
             string strPath = cFile.pAddPathFile(cFile.pGetExePath(), mPATH_TRACE) ;
-            string strFull = strPath + "\\";
+            string strFull = strPath + Path.DirectorySeparatorChar;
 
             string strMsg = "";
             string strAddr111 = "";

@@ -60,7 +60,7 @@ namespace netSearch.Tests
         /// <summary>Fresh settings and desktop folders, no trace/ and no oui.csv beside the exe.</summary>
         public static void NewHome()
         {
-            Home = Path.Combine(Path.GetTempPath(), "netSearch.Tests", Guid.NewGuid().ToString("N"));
+            Home = Path.Combine(Path.GetTempPath(), "netsearch-tests", Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(Path.Combine(Home, "Desktop"));
             Directory.CreateDirectory(Path.Combine(Home, "config"));
             File.WriteAllText(Path.Combine(Home, "config", "user-dirs.dirs"), "XDG_DESKTOP_DIR=\"" + Path.Combine(Home, "Desktop") + "\"\n");
@@ -84,6 +84,16 @@ namespace netSearch.Tests
         public T Get<T>(string name)
         {
             return (T)typeof(frmNetSearch).GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Form);
+        }
+
+        public void Set(string name, object value)
+        {
+            typeof(frmNetSearch).GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).SetValue(Form, value);
+        }
+
+        public string[] Row(int row)
+        {
+            return Enumerable.Range(0, 7).Select(col => Cell(col, row)).ToArray();
         }
 
         public object Call(string method, params object[] args)

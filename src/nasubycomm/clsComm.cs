@@ -129,6 +129,12 @@ namespace nasubycomm
             try
             {
                 ProcessStartInfo objInfo = new ProcessStartInfo(strFile);
+
+                if (Environment.OSVersion.Platform == PlatformID.Unix)
+                {
+                    // Mono opens no file with its program itself: the desktop's opener does.
+                    objInfo = new ProcessStartInfo("xdg-open", "\"" + strFile + "\"");
+                }
                 objInfo.UseShellExecute = true;
                 Process.Start(objInfo);
             }

@@ -1,6 +1,4 @@
 using System.Linq;
-using System.Net.NetworkInformation;
-using System.Net.Sockets;
 using System.Windows.Forms;
 using Xunit;
 
@@ -11,11 +9,7 @@ namespace netSearch.Tests
         [Fact]
         public void J1_WindowOpensWithVersionColumnsAndThisMachinesAddresses()
         {
-            string[] expected = NetworkInterface.GetAllNetworkInterfaces()
-                .Where(n => n.OperationalStatus == OperationalStatus.Up && n.NetworkInterfaceType != NetworkInterfaceType.Loopback)
-                .SelectMany(n => n.GetIPProperties().UnicastAddresses)
-                .Where(a => a.Address.AddressFamily == AddressFamily.InterNetwork)
-                .Select(a => a.Address.ToString()).ToArray();
+            string[] expected = TestData.Addresses();
 
             Window.Run(w =>
             {

@@ -58,10 +58,7 @@ namespace nasubycomm
         {
             double dRet = 0;
 
-            if (!double.TryParse(pIn2String(strValue).Trim(), NumberStyles.Float, CultureInfo.InvariantCulture, out dRet))
-            {
-                dRet = 0;
-            }
+            double.TryParse(pIn2String(strValue).Trim(), NumberStyles.Float, CultureInfo.InvariantCulture, out dRet);
             return dRet;
         }
 
@@ -128,13 +125,10 @@ namespace nasubycomm
         {
             try
             {
-                ProcessStartInfo objInfo = new ProcessStartInfo(strFile);
-
-                if (Environment.OSVersion.Platform == PlatformID.Unix)
-                {
-                    // Mono opens no file with its program itself: the desktop's opener does.
-                    objInfo = new ProcessStartInfo("xdg-open", "\"" + strFile + "\"");
-                }
+                // Mono opens no file with its program itself: the desktop's opener does.
+                ProcessStartInfo objInfo = Environment.OSVersion.Platform == PlatformID.Unix
+                    ? new ProcessStartInfo("xdg-open", "\"" + strFile + "\"")
+                    : new ProcessStartInfo(strFile);
                 objInfo.UseShellExecute = true;
                 Process.Start(objInfo);
             }

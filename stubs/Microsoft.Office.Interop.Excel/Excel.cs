@@ -107,10 +107,7 @@ namespace Microsoft.Office.Interop.Excel
 
                 for (int c = 1; c <= objSheet.intMaxCol; c++)
                 {
-                    object objValue;
-
-                    objSheet.dicCells.TryGetValue(r + "," + c, out objValue);
-                    dicRow["C" + c] = objValue;
+                    dicRow["C" + c] = objSheet.Cells[r, c].Value;
                 }
                 lstRows.Add(dicRow);
             }

@@ -57,11 +57,10 @@ namespace netSearch.Tests
             }
         }
 
-        /// <summary>Fresh settings and desktop folders, no trace/ and no oui.csv beside the exe.</summary>
+        /// <summary>Fresh settings folder, a desktop named but not made yet, no trace/ and no oui.csv beside the exe.</summary>
         public static void NewHome()
         {
             Home = Path.Combine(Path.GetTempPath(), "netsearch-tests", Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(Path.Combine(Home, "Desktop"));
             Directory.CreateDirectory(Path.Combine(Home, "config"));
             File.WriteAllText(Path.Combine(Home, "config", "user-dirs.dirs"), "XDG_DESKTOP_DIR=\"" + Path.Combine(Home, "Desktop") + "\"\n");
             Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Path.Combine(Home, "config"));

@@ -136,12 +136,16 @@ namespace nasubycomm
         }
 
         /// <summary>
-        /// Desktop folder.
+        /// Desktop folder, created where missing.
         /// </summary>
         /// <returns></returns>
         public string pGetPath2DeskTop()
         {
-            return Environment.GetFolderPath(Environment.SpecialFolder.DesktopDirectory, Environment.SpecialFolderOption.Create);
+            string strPath = Environment.GetFolderPath(Environment.SpecialFolder.DesktopDirectory, Environment.SpecialFolderOption.Create);
+
+            pCreateFolder(strPath);
+
+            return strPath;
         }
 
         /// <summary>

@@ -1290,9 +1290,9 @@ namespace dalteNix
                 lblSearchAddress.Text = "";
                 return;
             }
-            lblSearchAddress.Text = " " + strIp3;
+            lblSearchAddress.Text = " " + strIp3Org;
 
-            if (strIpOld != strIp3)
+            if (strIpOld != strIp3Org)
             {
                 GridIni(true);
 

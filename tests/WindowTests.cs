@@ -41,7 +41,7 @@ namespace netSearch.Tests
                 ComboBox cmb = w.Get<ComboBox>("cmbIP");
                 cmb.SelectedIndex = -1;
                 cmb.SelectedItem = address;
-                string ip3 = string.Join(".", Ip3(address).Split('.').Select(x => int.Parse(x).ToString("000")));
+                string ip3 = Ip3(address);
                 Assert.Equal(" " + ip3, w.Get<Label>("lblSearchAddress").Text);
                 Assert.Equal(new[] { "OK", ip3 + ".010", "alpha", "02-AA-BB-00-00-10", "", TestData.Time, "OK" }, w.Row(10));
                 Assert.Equal(Color.LightGray, w.Get<DataGridView>("objGrid").Rows[10].DefaultCellStyle.BackColor);
@@ -51,15 +51,20 @@ namespace netSearch.Tests
         }
 
         [Fact]
-        public void J9_ClearDeletesTheHistoryAfterYes()
+        public void J9_ClearDeletesTheHistoryOfTheChosenAddressAfterYes()
         {
             Window.NewHome();
-            TestData.History();
-            string folder = Path.Combine(Window.TracePath, TestData.Net);
+            string address = TestData.Addresses()[0];
+            TestData.History(Ip3(address));
+            string folder = Path.Combine(Window.TracePath, Ip3(address));
             Window.Run(w =>
             {
+                ComboBox cmb = w.Get<ComboBox>("cmbIP");
+                cmb.SelectedIndex = -1;
+                cmb.SelectedItem = address;
+                w.Messages.Clear();     // the empty choice on the way is refused
                 w.Click("cmdClear");
-                Assert.Equal(new[] { "Clear History\r\n" + TestData.Net }, w.Messages);
+                Assert.Equal(new[] { "Clear History\r\n" + Ip3(address) }, w.Messages);
                 Assert.True(Directory.Exists(folder));
                 w.Answer = DialogResult.Yes;
                 w.Click("cmdClear");

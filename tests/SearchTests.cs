@@ -5,6 +5,7 @@ using System.Drawing;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
+using dalteNix;
 using MiniExcelLibs;
 using Xunit;
 
@@ -24,6 +25,11 @@ namespace netSearch.Tests
             return cells.Values.Select(v => Convert.ToString(v)).ToArray();
         }
 
+        private static void Ip(string args)
+        {
+            Process.Start(new ProcessStartInfo("ip", args) { UseShellExecute = false }).WaitForExit();
+        }
+
         [Fact]
         public void J4_SearchFindsEveryHostWritesTraceAndCounts()
         {
@@ -41,6 +47,29 @@ namespace netSearch.Tests
                     Directory.GetFiles(Path.Combine(Window.TracePath, TestData.Net)).Select(Path.GetFileName).OrderBy(f => f));
                 Assert.Equal("3", w.Get<Label>("lblOKCount").Text);
             });
+        }
+
+        [Fact]
+        public void Search_AHostWhosePingFailsIsStillWritten()
+        {
+            TestData.RequireTestNet();
+            Window.NewHome();
+            // a host in the ARP table whose route refuses the ping ("No route to host")
+            Ip("neigh replace 198.51.100.77 lladdr 02:00:00:00:00:77 nud permanent dev eth0");
+            Ip("route replace unreachable 198.51.100.77/32");
+            try
+            {
+                clsNetSearch objNet = new clsNetSearch { pstrIP3 = TestData.Net3, pstrIP3Num = TestData.Net, pintNum = 77, pintNo = 77, pstrPath = Window.Home };
+                objNet.pSerch();
+                Assert.Equal(0, objNet.pintThread);
+                string[] lines = File.ReadAllLines(Path.Combine(Window.Home, TestData.Net3 + ".077.txt"));
+                Assert.Equal(new[] { "STATUS      :OK", "MAC ADDRESS :02-00-00-00-00-77", "PING        :NG" }, new[] { lines[1], lines[4], lines[5] });
+            }
+            finally
+            {
+                Ip("route del unreachable 198.51.100.77/32");
+                Ip("neigh del 198.51.100.77 dev eth0");
+            }
         }
 
         [Fact]

@@ -149,8 +149,15 @@ namespace dalteNix
                     System.Console.WriteLine("Don't fragment: {0}", reply.Options.DontFragment);
                     System.Console.WriteLine("Buffer size: {0}", reply.Buffer.Length);
                 }
+                pingSender.Dispose();
             }
             catch (System.ArithmeticException)
+            {
+            }
+            catch (System.Net.NetworkInformation.PingException)
+            {
+            }
+            catch (System.Net.Sockets.SocketException)
             {
             }
 

@@ -2505,7 +2505,7 @@ namespace dalteNix
 
 
             // What(application) is called.
-            Excel.Application xlsApp = new Excel.Application();
+            Excel.Application xlsApp = null;
 
             Excel.Workbook xlBook = null;
             Excel.Worksheet xlSheet = null;
@@ -2548,6 +2548,7 @@ namespace dalteNix
                 // Excel Output value.
                 try
                 {
+                    xlsApp = new Excel.Application();
                     xlsApp.Visible = false;
 
                     xlsApp.DisplayAlerts = false;
@@ -2649,7 +2650,6 @@ namespace dalteNix
                 catch(Exception ex)
                 {
                    strMsg = "There was an error in PutGrid2Excel.\r\n " + ex.Message + "\r\nAn error has occurred.";
-                   MessageBox.Show(strMsg, "Verification", MessageBoxButtons.OK);
 
                 }
                 finally
@@ -2685,7 +2685,7 @@ namespace dalteNix
             mstrFileOutPut = strFullPath;
 
             // File auto Open (Ask)
-            if(objTimer.Enabled  || mbolAutoRun)
+            if(objTimer.Enabled  || mbolAutoRun || strMsg.Length != 0)
             {
                 return;
             }
@@ -2832,7 +2832,7 @@ namespace dalteNix
             mstrFileOutPut = strFullPath;
 
 
-            if(objTimer.Enabled  || mbolAutoRun)
+            if(objTimer.Enabled  || mbolAutoRun || cFile.pChkFile(strFullPath) == clsComm.eRetCode.failed)
             {
                 return;
             }

@@ -148,6 +148,23 @@ namespace netSearch.Tests
             }, true);
         }
 
+        [Fact]
+        public void Export_ToAMissingFolderShowsTheErrorOnceAndOffersNothingToOpen()
+        {
+            Window.NewHome();
+            TestData.History();
+            Window.Run(w =>
+            {
+                w.Set("mFile_Put", Path.Combine(Window.Home, "missing", "out.xlsx"));     // as FILE:<path> sets it
+                w.Click("cmdExcel");
+                Assert.StartsWith("There was an error in PutGrid2Excel.", w.Messages.Single());
+                w.Messages.Clear();
+                w.Get<CheckBox>("chkCSV").Checked = true;
+                w.Click("cmdExcel");
+                Assert.Empty(w.Messages);
+            }, true);
+        }
+
         [Theory]
         [InlineData("auto.csv")]
         [InlineData("auto.xlsx")]

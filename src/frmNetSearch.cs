@@ -1232,8 +1232,8 @@ namespace dalteNix
 
                 if (dNext < dKey)
                 {
-                    cCommForm.pShowLabel(this, lblMessage, false, "Seraching...");
-                    cCommForm.pEnabledButton(this, true);
+                    cCommForm.pShowLabel(this, lblMessage, true, "Seraching...");
+                    cCommForm.pEnabledButton(this, false);
 
                     objTimer.Enabled = false;
                     netSerch();
@@ -1242,6 +1242,7 @@ namespace dalteNix
 
                     objTimer.Enabled = true;
                     cCommForm.pShowLabel(this, lblMessage, false, "");
+                    cCommForm.pEnabledButton(this, true);
                 }
             }
             catch
@@ -1847,6 +1848,7 @@ namespace dalteNix
 
                 }
             }
+            objG.Dispose();
 
             if (!bolPutRow)
             {
@@ -2183,7 +2185,7 @@ namespace dalteNix
             objProgressBar.Maximum = strFiles.Length + 1;
 
 
-            for (c = 0; c <= strFiles.Length ; c++)
+            for (c = 0; c < strFiles.Length ; c++)
             {
 
                 lblMessageStatus.Text = " " + c.ToString("000") + " / " + strFiles.Length.ToString("000");

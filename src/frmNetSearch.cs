@@ -742,7 +742,7 @@ namespace dalteNix
             if (!mActiveate)
             {
 
-                string strExet = "";
+                string strExt = "";
 
                 mActiveate = true;
 
@@ -772,11 +772,11 @@ namespace dalteNix
                                 {
                                     mFile_Put = strArgs[i].ToUpper().Replace("FILE:", "").ToLower();
 
-                                    strExet = cFile.pGetFile2Excetnd(mFile_Put).ToUpper();
+                                    strExt = cFile.pGetFile2Excetnd(mFile_Put).ToUpper();
 
-                                    if (strExet.Length != 0)
+                                    if (strExt.Length != 0)
                                     {
-                                        if (strExet == ".CSV")
+                                        if (strExt == ".CSV")
                                         {
                                             chkCSV.Checked = true;
                                         }
@@ -985,12 +985,12 @@ namespace dalteNix
                 return;
             }
 
-            string strPath11 = cFile.pAddPathFile(cFile.pGetExePath(), mPATH_TRACE);
+            string strPath = cFile.pAddPathFile(cFile.pGetExePath(), mPATH_TRACE);
 
             string strMsg = "Clear History\r\n" + lblSearchAddress.Text.Trim();
 
             // Delete Folder IP3 
-            strPath11 = cFile.pAddPathFile(strPath11, lblSearchAddress.Text.Trim());
+            strPath = cFile.pAddPathFile(strPath, lblSearchAddress.Text.Trim());
 
             DialogResult iRet = MessageBox.Show(this, strMsg, "Verification", MessageBoxButtons.YesNo, MessageBoxIcon.Question);
 
@@ -998,7 +998,7 @@ namespace dalteNix
             {
                 return;
             }
-            cFile.pDeleteFolder(strPath11);
+            cFile.pDeleteFolder(strPath);
         }
 
         /// <summary>
@@ -1093,11 +1093,11 @@ namespace dalteNix
 
             string strSeleteIp = lstSearchIP.Text.Trim();
 
-            string strAddr111 = strSeleteIp.Trim() + ".1";
+            string strIP4 = strSeleteIp.Trim() + ".1";
             string strIp3 = "";
             string strIp3Org = "";
 
-            getSerachIP(strAddr111, ref strIp3, ref strIp3Org);
+            getSerachIP(strIP4, ref strIp3, ref strIp3Org);
 
             if (strIpOld == strIp3Org)
             {
@@ -1115,17 +1115,17 @@ namespace dalteNix
             lblSearchAddress.Text = " " + strIp3Org.Trim();
 
             // Get path in paste Search 
-            string strPath111 = cFile.pAddPathFile(cFile.pGetExePath(), mPATH_TRACE);
-            strPath111 = cFile.pAddPathFile(strPath111, strIp3Org);
+            string strPath = cFile.pAddPathFile(cFile.pGetExePath(), mPATH_TRACE);
+            strPath = cFile.pAddPathFile(strPath, strIp3Org);
 
             GetSaveFormControlSerachIP(clsComm.eGetSave.eGet);
 
 
             // txtPathCurr
-            txtPathCurr.Text = strPath111;
+            txtPathCurr.Text = strPath;
 
             GridIni(true);
-            GetSerchStatusFromFile(strPath111);
+            GetSerchStatusFromFile(strPath);
 
 
             cCommForm.pShowLabel(this, lblMessage, false, "Seraching...");
@@ -1572,18 +1572,18 @@ namespace dalteNix
                 }
                 else
                 {
-                    System.IO.StreamWriter objF1 = new System.IO.StreamWriter(strF, false, System.Text.Encoding.GetEncoding("shift_jis"));
+                    System.IO.StreamWriter objF = new System.IO.StreamWriter(strF, false, System.Text.Encoding.GetEncoding("shift_jis"));
 
-                    objF1.WriteLine("SELECT_IP:" + cmbIP.Text);
-                    objF1.WriteLine("SEARCIP:" + lblSearchAddress.Text.Trim());
-
-
-                    objF1.WriteLine("CSV:" + chkCSV.Checked.ToString());
-                    objF1.WriteLine("INTERVAL:" + txtInterval.Text);
-                    objF1.WriteLine("TIMER:" + chkTimer.Checked.ToString());
+                    objF.WriteLine("SELECT_IP:" + cmbIP.Text);
+                    objF.WriteLine("SEARCIP:" + lblSearchAddress.Text.Trim());
 
 
-                    objF1.Close();
+                    objF.WriteLine("CSV:" + chkCSV.Checked.ToString());
+                    objF.WriteLine("INTERVAL:" + txtInterval.Text);
+                    objF.WriteLine("TIMER:" + chkTimer.Checked.ToString());
+
+
+                    objF.Close();
                 }
 
             }
@@ -1678,12 +1678,12 @@ namespace dalteNix
                 }
                 else
                 {
-                    System.IO.StreamWriter objF1 = new System.IO.StreamWriter(strF, false, System.Text.Encoding.GetEncoding("shift_jis"));
+                    System.IO.StreamWriter objF = new System.IO.StreamWriter(strF, false, System.Text.Encoding.GetEncoding("shift_jis"));
 
-                    objF1.WriteLine("SERCHTIME:" + lblDateTime.Text.Trim());
-                    objF1.WriteLine("PATHCURR:" + txtPathCurr.Text);
+                    objF.WriteLine("SERCHTIME:" + lblDateTime.Text.Trim());
+                    objF.WriteLine("PATHCURR:" + txtPathCurr.Text);
 
-                    objF1.Close();
+                    objF.Close();
 
                 }
 
@@ -2148,7 +2148,7 @@ namespace dalteNix
             int iNo = -1;
             int intOK = 0;
 
-            string dTime = lblDateTime.Text.Trim();
+            string strTime = lblDateTime.Text.Trim();
             string strIP4 = "";
 
             string strStatus4 = "ERROR";
@@ -2286,7 +2286,7 @@ namespace dalteNix
                     objGrid[COL_TIME , iNo].Value = strDTime4;
 
                     // Get Inplace.
-                    if (strDTime4 == dTime)
+                    if (strDTime4 == strTime)
                     {
                         objGrid[COL_TIME, iNo].Style.BackColor = Color.White;
 
@@ -2329,12 +2329,12 @@ namespace dalteNix
         private void GetMacVender()
         {
 
-            string strIni = cFile.pAddPathFile(cFile.pGetExePath(), "oui.csv");
+            string strFile = cFile.pAddPathFile(cFile.pGetExePath(), "oui.csv");
             minfMacVender pMac;
 
             pMac = new minfMacVender();
 
-            clsComm.eRetCode eRet = cFile.pChkFile(strIni);
+            clsComm.eRetCode eRet = cFile.pChkFile(strFile);
 
             if (eRet == clsComm.eRetCode.failed)
             {
@@ -2345,7 +2345,7 @@ namespace dalteNix
             {
                 try
                 {
-                    using (Microsoft.VisualBasic.FileIO.TextFieldParser objF = new Microsoft.VisualBasic.FileIO.TextFieldParser(strIni))
+                    using (Microsoft.VisualBasic.FileIO.TextFieldParser objF = new Microsoft.VisualBasic.FileIO.TextFieldParser(strFile))
                     {
                         objF.Delimiters = new string[] { "," };
 
@@ -2386,8 +2386,8 @@ namespace dalteNix
 
             // "d:\test\test1.xlsx"   or "test1.xlsx";
 
-            string strExc = "";
-            string strP1 = "";
+            string strExt = "";
+            string strPath = "";
             bool bolTimer = objTimer.Enabled;
 
             if ( mFile_Put.Length == 0)
@@ -2397,11 +2397,11 @@ namespace dalteNix
             else
             {
                 // File Extention
-                strExc = cFile.pGetFile2Excetnd(mFile_Put).ToUpper();
+                strExt = cFile.pGetFile2Excetnd(mFile_Put).ToUpper();
 
                 if (bolTimer || mbolAutoRun)
                 {
-                    if (strExc == ".CSV")
+                    if (strExt == ".CSV")
                     {
                         chkCSV.Checked = true;
                     }
@@ -2414,9 +2414,9 @@ namespace dalteNix
 
 
                 // strPath
-                strP1 = cFile.pGetFileFull2PathName(mFile_Put);
+                strPath = cFile.pGetFileFull2PathName(mFile_Put);
 
-                if (strP1.Length == 0)
+                if (strPath.Length == 0)
                 {
                     // "test.xlsx"
                     rFile = mFile_Put;
@@ -2430,7 +2430,7 @@ namespace dalteNix
 
 
 
-            if (strP1.Length == 0)
+            if (strPath.Length == 0)
             {
                 if ( !mbolAutoRun)
                 {
@@ -2443,12 +2443,12 @@ namespace dalteNix
             }
             else
             {
-                rPath = strP1;
+                rPath = strPath;
             }
 
 
             // Output file type
-            if ( strExc.Length == 0)
+            if ( strExt.Length == 0)
             {
                 if (!chkCSV.Checked)
                 {
@@ -2461,13 +2461,13 @@ namespace dalteNix
             }
             else
             {
-                if (rFile.ToLower().IndexOf(strExc.ToLower()) == -1)
+                if (rFile.ToLower().IndexOf(strExt.ToLower()) == -1)
                 {
                 }
                 else
                 {
                     // Use info of command message.
-                    rFile = rFile.ToLower().Replace(strExc.ToLower(), "");
+                    rFile = rFile.ToLower().Replace(strExt.ToLower(), "");
 
                     if (!chkCSV.Checked)
                     {
@@ -2859,7 +2859,7 @@ namespace dalteNix
             string strFull = strPath + Path.DirectorySeparatorChar;
 
             string strMsg = "";
-            string strAddr111 = "";
+            string strIP4 = "";
             string strIp3 = "";
             string strIp3Org = "";
 
@@ -2885,9 +2885,9 @@ namespace dalteNix
                     for (c = 0; c <= strDirs.Length - 1; c++)
                     {
 
-                        strAddr111 = strDirs[c].Trim().Replace(strFull, "")  + ".1";
+                        strIP4 = strDirs[c].Trim().Replace(strFull, "")  + ".1";
 
-                        getSerachIP(strAddr111, ref strIp3, ref strIp3Org);
+                        getSerachIP(strIP4, ref strIp3, ref strIp3Org);
 
                         // add list
                         lstSearchIP.Items.Add(strIp3);

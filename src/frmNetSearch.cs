@@ -104,7 +104,7 @@ namespace dalteNix
 
         // flag
 
-        private bool mActiveate = false;
+        private bool mActivate = false;
         private bool mbolLoad = false;
 
         private bool mbolAutoRun = false;           // param  (/S:AUTO)
@@ -119,7 +119,7 @@ namespace dalteNix
         private List<minfMacVender> mMacVender = new List<minfMacVender>();
         
         // ini ok
-        private bool mGetVernder = false;
+        private bool mGetVender = false;
 
         #endregion
 
@@ -674,7 +674,7 @@ namespace dalteNix
 
                 GetSaveFormControl(clsComm.eGetSave.eSave);
 
-                GetSaveFormControlSerachIP(clsComm.eGetSave.eSave);
+                GetSaveFormControlSearchIP(clsComm.eGetSave.eSave);
             }
         }
         /// <summary>
@@ -714,7 +714,7 @@ namespace dalteNix
 
             GetSaveFormControl(clsComm.eGetSave.eGet);
 
-            GetSaveFormControlSerachIP(clsComm.eGetSave.eGet);
+            GetSaveFormControlSearchIP(clsComm.eGetSave.eGet);
 
             panSelectSearchIP.Top = 62;
             panSelectSearchIP.Left = 91;
@@ -739,12 +739,12 @@ namespace dalteNix
         /// <param name="e"></param>
         private void frmNetSerch_Activated(object sender, System.EventArgs e)
         {
-            if (!mActiveate)
+            if (!mActivate)
             {
 
                 string strExt = "";
 
-                mActiveate = true;
+                mActivate = true;
 
                 string[] strArgs = System.Environment.GetCommandLineArgs();
 
@@ -824,7 +824,7 @@ namespace dalteNix
 
                 cFile.pCreateFolder(strPath);
 
-                if (!mGetVernder)
+                if (!mGetVender)
                 {
                     System.Windows.Forms.Application.DoEvents();
                     GetMacVender();
@@ -1091,13 +1091,13 @@ namespace dalteNix
 
             string strIpOld = lblSearchAddress.Text.Trim();
 
-            string strSeleteIp = lstSearchIP.Text.Trim();
+            string strSelectIP = lstSearchIP.Text.Trim();
 
-            string strIP4 = strSeleteIp.Trim() + ".1";
+            string strIP4 = strSelectIP.Trim() + ".1";
             string strIp3 = "";
             string strIp3Org = "";
 
-            getSerachIP(strIP4, ref strIp3, ref strIp3Org);
+            getSearchIP(strIP4, ref strIp3, ref strIp3Org);
 
             if (strIpOld == strIp3Org)
             {
@@ -1118,7 +1118,7 @@ namespace dalteNix
             string strPath = cFile.pAddPathFile(cFile.pGetExePath(), mPATH_TRACE);
             strPath = cFile.pAddPathFile(strPath, strIp3Org);
 
-            GetSaveFormControlSerachIP(clsComm.eGetSave.eGet);
+            GetSaveFormControlSearchIP(clsComm.eGetSave.eGet);
 
 
             // txtPathCurr
@@ -1284,7 +1284,7 @@ namespace dalteNix
             string strIp3Org = "";
             string strPath = cFile.pAddPathFile(cFile.pGetExePath(), mPATH_TRACE);
 
-            bool bolFind = getSerachIP(strSelectIP, ref strIp3, ref strIp3Org);
+            bool bolFind = getSearchIP(strSelectIP, ref strIp3, ref strIp3Org);
 
             if (!bolFind)
             {
@@ -1460,7 +1460,7 @@ namespace dalteNix
         public struct minfMacVender
         {
             public string mac3org;
-            public string vernder;
+            public string vender;
             public string mac3;
         }
 
@@ -1599,7 +1599,7 @@ namespace dalteNix
         /// Get form for searche.
         /// </summary>
         /// <param name="eSet"></param>
-        private void GetSaveFormControlSerachIP(clsComm.eGetSave eSet)
+        private void GetSaveFormControlSearchIP(clsComm.eGetSave eSet)
         {
             clsFile cFin = new clsFile();
 
@@ -1884,7 +1884,7 @@ namespace dalteNix
         /// <param name="rIP3"></param>
         /// <param name="rIP3Num"></param>
         /// <returns></returns>
-        private bool getSerachIP( string strIP , ref string rIP3 , ref string rIP3Num)
+        private bool getSearchIP( string strIP , ref string rIP3 , ref string rIP3Num)
         {
             bool bolRet = false;
 
@@ -1944,7 +1944,7 @@ namespace dalteNix
             int c = 0;
             int intPcNo = 0;
 
-            bool bolFind = getSerachIP(strSelectIP, ref strIp3, ref strIp3Org);
+            bool bolFind = getSearchIP(strSelectIP, ref strIp3, ref strIp3Org);
 
             if (!bolFind)
             {
@@ -1958,7 +1958,7 @@ namespace dalteNix
             GridIni(false);
             lblSearchAddress.Text = "";
             
-            if (!mGetVernder)
+            if (!mGetVender)
             {
                 lblMessage.Text = "Getting Vender Information...";
                 System.Windows.Forms.Application.DoEvents();
@@ -2112,7 +2112,7 @@ namespace dalteNix
                 if (strMac3 == mMacVender[c].mac3org)
                 {
 
-                    strRet = mMacVender[c].vernder;
+                    strRet = mMacVender[c].vender;
 
                     break;
 
@@ -2356,7 +2356,7 @@ namespace dalteNix
                             // UpperCase
                             aCols[1] = aCols[1].ToUpper();
                             pMac.mac3org = aCols[1];
-                            pMac.vernder = aCols[2];
+                            pMac.vender = aCols[2];
 
                             // XX-XX-XX
                             pMac.mac3 = aCols[1].Substring(0, 2) + "-" + aCols[1].Substring(2, 2) + "-" + aCols[1].Substring(4, 2);
@@ -2371,7 +2371,7 @@ namespace dalteNix
                 }
             }
             // one time.
-            mGetVernder = true;
+            mGetVender = true;
 
         }
 
@@ -2887,7 +2887,7 @@ namespace dalteNix
 
                         strIP4 = strDirs[c].Trim().Replace(strFull, "")  + ".1";
 
-                        getSerachIP(strIP4, ref strIp3, ref strIp3Org);
+                        getSearchIP(strIP4, ref strIp3, ref strIp3Org);
 
                         // add list
                         lstSearchIP.Items.Add(strIp3);

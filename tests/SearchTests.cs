@@ -193,9 +193,9 @@ namespace netSearch.Tests
             Window.Run(w =>
             {
                 object[] args = { "10.1.20.3", "", "" };
-                Assert.True((bool)w.Call("getSerachIP", args));
+                Assert.True((bool)w.Call("getSearchIP", args));
                 Assert.Equal(new object[] { "010.001.020", "10.1.20" }, args.Skip(1));
-                Assert.False((bool)w.Call("getSerachIP", "10.1.20", "", ""));
+                Assert.False((bool)w.Call("getSearchIP", "10.1.20", "", ""));
                 Assert.Equal(new[] { "Input value is not in IP address format.\r\n 10.1.20" }, w.Messages);
             });
         }

@@ -72,11 +72,11 @@ namespace dalteNix
         public void pSerch()
         {
             string strIP = pstrIP3Num + "." + pintNum.ToString();
-            bool sFlag = false;
+            bool bolFind = false;
             pinfPara infP;
             infP = new pinfPara();
-            string vVar = "";
-            int i = pintNo;
+            string strVer = "";
+            int intNo = pintNo;
 
             infP.IP = strIP;
             infP.MAC = "";
@@ -106,7 +106,7 @@ namespace dalteNix
                 }
                 else
                 {
-                    sFlag = true;
+                    bolFind = true;
                     infP.StatusARP = pMSG_OK;
                     infP.MAC = string.Format("{0:x2}-{1:x2}-{2:x2}-{3:x2}-{4:x2}-{5:x2}",
                         pMacAddr[0], pMacAddr[1], pMacAddr[2], pMacAddr[3], pMacAddr[4], pMacAddr[5]);
@@ -140,7 +140,7 @@ namespace dalteNix
                 System.Net.NetworkInformation.PingReply reply = pingSender.Send(strIP, timeout, buffer, options);
                 if (reply.Status == System.Net.NetworkInformation.IPStatus.Success)
                 {
-                    sFlag = true;
+                    bolFind = true;
                     infP.StatusPING = pMSG_OK;
 
                     System.Console.WriteLine("Address: {0}", reply.Address.ToString());
@@ -173,7 +173,7 @@ namespace dalteNix
                     {
                         WKSTA_INFO_100 wsi;
                         wsi = (WKSTA_INFO_100)Marshal.PtrToStructure(Buf, typeof(WKSTA_INFO_100));
-                        vVar = wsi.ver_major.ToString();
+                        strVer = wsi.ver_major.ToString();
                         NetApiBufferFree(Buf);
                     }
                 }
@@ -183,12 +183,12 @@ namespace dalteNix
             }
             try
             {
-                if (sFlag == false)
+                if (bolFind == false)
                 {
                 }
                 else
                 {
-                    pPutLogFile(i, infP);
+                    pPutLogFile(intNo, infP);
                 }
             }
             catch (System.IO.IOException)

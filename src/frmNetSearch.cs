@@ -1496,11 +1496,9 @@ namespace dalteNix
         /// <param name="eSet"></param>
         private void GetSaveFormControl(clsComm.eGetSave eSet)
         {
-            clsFile cFin = new clsFile();
-
             // file name  : Name_control.ini
             string strF = this.Name + "_control.ini";
-            string strPath = cFin.pGetPath2AppDataRoamingGalratecAppExeRoute();
+            string strPath = cFile.pGetPath2AppDataRoamingGalratecAppExeRoute();
 
             string strLine = "";
             string strWk = "";
@@ -1512,7 +1510,7 @@ namespace dalteNix
 
             int c = 0;
 
-            strF = cFin.pAddPathFile(strPath, strF);
+            strF = cFile.pAddPathFile(strPath, strF);
 
             try
             {
@@ -1520,7 +1518,7 @@ namespace dalteNix
                 {
                     txtInterval.Text = "5";
 
-                    clsComm.eRetCode eRet = cFin.pChkFile(strF);
+                    clsComm.eRetCode eRet = cFile.pChkFile(strF);
 
                     if (eRet == clsComm.eRetCode.failed)
                     {
@@ -1601,13 +1599,11 @@ namespace dalteNix
         /// <param name="eSet"></param>
         private void GetSaveFormControlSearchIP(clsComm.eGetSave eSet)
         {
-            clsFile cFin = new clsFile();
-
             // file name  : searchIp_192.168.0_.ini
             string strF = "searchIp_@_.ini";
             string strIp = lblSearchAddress.Text.Trim();
 
-            string strPath = cFin.pGetPath2AppDataRoamingGalratecAppExeRoute();
+            string strPath = cFile.pGetPath2AppDataRoamingGalratecAppExeRoute();
 
             string strLine = "";
             string strWk = "";
@@ -1624,7 +1620,7 @@ namespace dalteNix
                 return;
             }
             strF = strF.Replace("@" , strIp);
-            strF = cFin.pAddPathFile(strPath, strF);
+            strF = cFile.pAddPathFile(strPath, strF);
 
             try
             {
@@ -1635,7 +1631,7 @@ namespace dalteNix
                     txtPathCurr.Text = "";
 
 
-                    clsComm.eRetCode eRet = cFin.pChkFile(strF);
+                    clsComm.eRetCode eRet = cFile.pChkFile(strF);
 
                     if (eRet == clsComm.eRetCode.failed)
                     {
@@ -1929,7 +1925,6 @@ namespace dalteNix
 
             clsNetSearch objNet = new clsNetSearch();
 
-            clsNetSearchCount objNc = new clsNetSearchCount();
             DateTime dKey = DateTime.Now;
 
 
@@ -2133,8 +2128,6 @@ namespace dalteNix
                 return;
             }
             
-            clsNetSearch objA = new clsNetSearch();
-
             string strLine = "";
 
             string strKey = "";

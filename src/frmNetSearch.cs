@@ -2025,12 +2025,12 @@ namespace dalteNix
 
                 if (cmbIP.Text == objNet.pstrIP3Num + "." + c.ToString())
                 {
-                    pPara.StatusARP = "OK";
+                    pPara.StatusARP = clsNetSearch.pMSG_OK;
                     pPara.IP = strSelectIP;
                     pPara.MAC = mNetinfo[intPcNo].MacAddress;
                     pPara.Host = System.Environment.MachineName;
                     pPara.Vender = cComm.pIn2String(objGrid[COL_VENDERNAME, intRow].Value);
-                    pPara.StatusPING = "OK";
+                    pPara.StatusPING = clsNetSearch.pMSG_OK;
                     pPara.dTime = dKey;
 
                     objNet.pPutLogFile(intRow, pPara);
@@ -2144,12 +2144,12 @@ namespace dalteNix
             string strTime = lblDateTime.Text.Trim();
             string strIP4 = "";
 
-            string strStatus4 = "ERROR";
+            string strStatus4 = clsNetSearch.pMSG_ERROR;
             string strHost = "" ;
             string strMac4 = "";
             string strVender4 = "";
             string strDTime4 = "";
-            string strPing4 = "NG";
+            string strPing4 = clsNetSearch.pMSG_NG;
 
 
             // Check of directory.
@@ -2212,29 +2212,29 @@ namespace dalteNix
 
                             switch (strKey)
                             {
-                                case "NO          :":
+                                case clsNetSearch.pKEY_NO:
                                     iNo = (int)dNoWk;
                                     break;
-                                case "STATUS      :":
+                                case clsNetSearch.pKEY_STATUS:
                                     strStatus4 = strWk;
                                     break;
-                                case "IP ADDRESS  :":
+                                case clsNetSearch.pKEY_IPADDRESS:
                                     strIP4 = strWk;
                                     break;
-                                case "HOST NAME   :":
+                                case clsNetSearch.pKEY_HOSTNAME:
                                     strHost = strWk;
                                     break;
-                                case "MAC ADDRESS :":
+                                case clsNetSearch.pKEY_MACADDRESS:
                                     strMac4 = strWk.ToUpper();
                                     break;
-                                case "PING        :":
+                                case clsNetSearch.pKEY_PING:
                                     strPing4 = strWk;
                                     break;
-                                case "VENDER      :":
+                                case clsNetSearch.pKEY_VENDER:
                                     strVender4 = strWk;
                                     break;
 
-                                case "TIME        :":
+                                case clsNetSearch.pKEY_TIME:
                                     strDTime4 = strWk.Trim();
                                     break;
                             }
@@ -2250,7 +2250,7 @@ namespace dalteNix
                         continue;
                     }
 
-                    if (strStatus4 == "ERROR")
+                    if (strStatus4 == clsNetSearch.pMSG_ERROR)
                     {
                         objGrid.Rows[iNo].DefaultCellStyle.BackColor = Color.Blue;  // Error
                         continue;
@@ -2283,7 +2283,7 @@ namespace dalteNix
                     {
                         objGrid[COL_TIME, iNo].Style.BackColor = Color.White;
 
-                        if (strPing4 != "NG")
+                        if (strPing4 != clsNetSearch.pMSG_NG)
                         {
                             objGrid[COL_PING, iNo].Style.BackColor = Color.White;
                         }
@@ -2298,7 +2298,7 @@ namespace dalteNix
                     }
 
 
-                    if (strStatus4 == "OK")
+                    if (strStatus4 == clsNetSearch.pMSG_OK)
                     {
                         intOK = intOK + 1;
                     }

@@ -11,7 +11,7 @@ using Xunit;
 
 namespace netSearch.Tests
 {
-    /// <summary>Search, vendors, exports, opening a file and /S:AUTO (J4-J8, J13) and their rules.</summary>
+    /// <summary>Search, vendors, exports, opening a file and /S:AUTO and their rules.</summary>
     public class SearchTests
     {
         private static string Desktop(string pattern)
@@ -31,7 +31,7 @@ namespace netSearch.Tests
         }
 
         [Fact]
-        public void J4_SearchFindsEveryHostWritesTraceAndCounts()
+        public void SearchFindsEveryHostWritesTraceAndCounts()
         {
             TestData.RequireTestNet();
             Window.Run(w =>
@@ -73,7 +73,7 @@ namespace netSearch.Tests
         }
 
         [Fact]
-        public void J5_VendorNamesFromOuiCsv()
+        public void VendorNamesFromOuiCsv()
         {
             Window.NewHome();
             TestData.Oui();
@@ -87,7 +87,7 @@ namespace netSearch.Tests
         }
 
         [Fact]
-        public void J6_ExcelExportIsARealWorkbook()
+        public void ExcelExportIsARealWorkbook()
         {
             Window.NewHome();
             TestData.History();
@@ -105,7 +105,7 @@ namespace netSearch.Tests
         }
 
         [Fact]
-        public void J7_CsvExportIsTabSeparated()
+        public void CsvExportIsTabSeparated()
         {
             Window.NewHome();
             TestData.History();
@@ -122,7 +122,7 @@ namespace netSearch.Tests
         }
 
         [Fact]
-        public void J8_ExportedOrGivenFileOpensWithItsProgram()
+        public void ExportedOrGivenFileOpensWithItsProgram()
         {
             Window.NewHome();
             TestData.History();
@@ -168,7 +168,7 @@ namespace netSearch.Tests
         [Theory]
         [InlineData("auto.csv")]
         [InlineData("auto.xlsx")]
-        public void J13_AutoRunSearchesExportsAndExits(string name)
+        public void AutoRunSearchesExportsAndExits(string name)
         {
             TestData.RequireTestNet();
             Window.NewHome();

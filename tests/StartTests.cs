@@ -7,7 +7,7 @@ namespace netSearch.Tests
     public class StartTests
     {
         [Fact]
-        public void J1_WindowOpensWithVersionColumnsAndThisMachinesAddresses()
+        public void WindowOpensWithVersionColumnsAndThisMachinesAddresses()
         {
             string[] expected = TestData.Addresses();
 

@@ -9,7 +9,7 @@ using Xunit;
 
 namespace netSearch.Tests
 {
-    /// <summary>Address choice, history, timer, ARP menu, settings and resize (J2, J3, J9-J12, J14, J15) and their rules.</summary>
+    /// <summary>Address choice, history, timer, ARP menu, settings and resize and their rules.</summary>
     public class WindowTests
     {
         private static string Ip3(string address)
@@ -18,7 +18,7 @@ namespace netSearch.Tests
         }
 
         [Fact]
-        public void J2_RefreshListsThisMachinesAddresses()
+        public void RefreshListsThisMachinesAddresses()
         {
             Window.Run(w =>
             {
@@ -31,7 +31,7 @@ namespace netSearch.Tests
         }
 
         [Fact]
-        public void J3_ChoosingAnAddressLoadsItsEarlierResults()
+        public void ChoosingAnAddressLoadsItsEarlierResults()
         {
             Window.NewHome();
             string address = TestData.Addresses()[0];
@@ -51,7 +51,7 @@ namespace netSearch.Tests
         }
 
         [Fact]
-        public void J9_ClearDeletesTheHistoryOfTheChosenAddressAfterYes()
+        public void ClearDeletesTheHistoryOfTheChosenAddressAfterYes()
         {
             Window.NewHome();
             string address = TestData.Addresses()[0];
@@ -73,7 +73,7 @@ namespace netSearch.Tests
         }
 
         [Fact]
-        public void J10_PanelPicksAnEarlierSearchAddress()
+        public void PanelPicksAnEarlierSearchAddress()
         {
             Window.NewHome();
             Directory.CreateDirectory(Window.TracePath);
@@ -109,7 +109,7 @@ namespace netSearch.Tests
         }
 
         [Fact]
-        public void J11_TimerSearchesAgainWhenItsTimeHasCome()
+        public void TimerSearchesAgainWhenItsTimeHasCome()
         {
             TestData.RequireTestNet();
             Window.Run(w =>
@@ -131,7 +131,7 @@ namespace netSearch.Tests
         }
 
         [Fact]
-        public void J12_ArpMenuWritesTheBatchFileAndHandsItOn()
+        public void ArpMenuWritesTheBatchFileAndHandsItOn()
         {
             Window.NewHome();
             TestData.History();
@@ -153,7 +153,7 @@ namespace netSearch.Tests
         }
 
         [Fact]
-        public void J14_SettingsAreKeptBetweenRuns()
+        public void SettingsAreKeptBetweenRuns()
         {
             Window.NewHome();
             TestData.History();
@@ -182,7 +182,7 @@ namespace netSearch.Tests
         }
 
         [Fact]
-        public void J15_GridAndButtonsFollowTheWindow()
+        public void GridAndButtonsFollowTheWindow()
         {
             Window.Run(w =>
             {

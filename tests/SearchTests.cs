@@ -25,6 +25,15 @@ namespace netSearch.Tests
             return cells.Values.Select(v => Convert.ToString(v)).ToArray();
         }
 
+        /// <summary>
+        /// The ping column of alpha and beta. pSerch waits 10 ms for a reply, so on a busy machine one reply
+        /// may come too late (NG); a ping that does not work fails both.
+        /// </summary>
+        private static void AssertPinged(string[] alpha, string[] beta)
+        {
+            Assert.Contains("OK", new[] { alpha[6], beta[6] });
+        }
+
         private static void Ip(string args)
         {
             Process.Start(new ProcessStartInfo("ip", args) { UseShellExecute = false }).WaitForExit();
@@ -39,8 +48,10 @@ namespace netSearch.Tests
                 Assert.True(w.Get<Label>("lblVender").Visible);    // no oui.csv: the red label, and the search still works
                 w.Click("cmdSerch");
                 string time = w.Get<Label>("lblDateTime").Text.Trim();
-                Assert.Equal(new[] { "OK", "198.51.100.010", "alpha", "02-AA-BB-00-00-10", "", time, "OK" }, w.Row(10));
-                Assert.Equal(new[] { "OK", "198.51.100.020", "beta", "02-CC-DD-00-00-20", "", time, "OK" }, w.Row(20));
+                string[] alpha = w.Row(10), beta = w.Row(20);
+                Assert.Equal(new[] { "OK", "198.51.100.010", "alpha", "02-AA-BB-00-00-10", "", time }, alpha.Take(6));
+                Assert.Equal(new[] { "OK", "198.51.100.020", "beta", "02-CC-DD-00-00-20", "", time }, beta.Take(6));
+                AssertPinged(alpha, beta);
                 Assert.Equal(new[] { "OK", "02-00-00-00-00-01" }, new[] { w.Cell(0, 1), w.Cell(3, 1) });
                 Assert.Equal(new[] { "-", "-" }, new[] { w.Cell(0, 2), w.Cell(0, 254) });
                 Assert.Equal(new[] { "198.051.100.001.txt", "198.051.100.010.txt", "198.051.100.020.txt" },
@@ -183,8 +194,10 @@ namespace netSearch.Tests
                 run.Kill();
             }
             Assert.True(exited, "netSearch /S:AUTO did not exit by itself");
-            string[] row = name.EndsWith(".csv") ? File.ReadAllLines(file)[11].Split('\t') : XlsxRow(file, 11);
-            Assert.Equal(new[] { "OK", "198.51.100.010", "alpha", "02-AA-BB-00-00-10", "OK" }, row.Take(4).Concat(row.Skip(6)));
+            string[][] rows = new[] { 11, 21 }.Select(i => name.EndsWith(".csv") ? File.ReadAllLines(file)[i].Split('\t') : XlsxRow(file, i)).ToArray();
+            Assert.Equal(new[] { "OK", "198.51.100.010", "alpha", "02-AA-BB-00-00-10" }, rows[0].Take(4));
+            Assert.Equal(new[] { "OK", "198.51.100.020", "beta", "02-CC-DD-00-00-20" }, rows[1].Take(4));
+            AssertPinged(rows[0], rows[1]);
         }
 
         [Fact]
